@@ -144,6 +144,3 @@ public class BattleEndWindow
 		this.battleEndTyp = battleEndTyp;
 	}
 }
-
-// Named by the battle patch.
-public class BattleSystem { }

@@ -3,9 +3,9 @@ using Harmony12;
 namespace BossAssociateMod
 {
 	[HarmonyPatch(typeof(BattleEndWindow), "BattleEnd")]
-	public static class BattleSystem_SetupBattleEndEvent_Patch
+	public static class BattleEndWindow_BattleEnd_Patch
 	{
-		private static void Postfix(BattleSystem __instance, int ___battleEndTyp)
+		private static void Postfix(BattleEndWindow __instance, int ___battleEndTyp)
 		{
 			if (Main.enabled && ___battleEndTyp == 0)
 			{
