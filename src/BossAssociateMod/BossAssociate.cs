@@ -74,7 +74,7 @@ namespace BossAssociateMod
         public static bool CheckUsedUI(int userId)
         {
             // only me overload the value is string array
-            return DateFile.instance.GetActorDate(userId, 995).Split('|').Length == 1;
+            return DateFile.instance.GetActorDate(userId, ACTOR_ID.FACE_ID).Split('|').Length == 1;
         }
 
         public static int CreateNewActor()
@@ -94,7 +94,7 @@ namespace BossAssociateMod
 
         private static string GetAge()
         {
-            var age = "500";
+            var age = ACTOR_DEFAULT_VALUE.AGE;
             if (Main.settings.changeHealth)
             {
                 age = UnityEngine.Random.Range(60, 100).ToString();
@@ -106,7 +106,7 @@ namespace BossAssociateMod
         {
             var actorId = CreateNewActor();
             ResetBossDataToNewActor(actorId, bossId, bossPresetId);
-            DateFile.instance.AddGangDate(16, 9, actorId);
+            DateFile.instance.AddGangDate(ACTOR_ID.BASE_HYPOTAXIS, ACTOR_ID.BASE_HYPOTAXIS_LEVEL, actorId);
             DateFile.instance.AddActorToFamily(actorId);
         }
 
@@ -165,22 +165,22 @@ namespace BossAssociateMod
         public static void ResetBossDataToNewActor(int actorId, int bossId, int bossPresetId)
         {
             // set some necessary data. job, favor and so on
-            GameData.Characters.SetCharProperty(actorId, 995, GetPresetActorData(bossPresetId, 995));
-            GameData.Characters.SetCharProperty(actorId, 3, "25000");
-            GameData.Characters.SetCharProperty(actorId, 4, "50");
-            GameData.Characters.SetCharProperty(actorId, 11, "16");
+            GameData.Characters.SetCharProperty(actorId, ACTOR_ID.FACE_ID, GetPresetActorData(bossPresetId, ACTOR_ID.FACE_ID));
+            GameData.Characters.SetCharProperty(actorId, ACTOR_ID.FAVER, ACTOR_DEFAULT_VALUE.FAVAER);
+            GameData.Characters.SetCharProperty(actorId, ACTOR_ID.MOOD, ACTOR_DEFAULT_VALUE.MOOD);
+            GameData.Characters.SetCharProperty(actorId, ACTOR_ID.AGE, "16");
             var age = GetAge();
-            GameData.Characters.SetCharProperty(actorId, 12, age);
-            GameData.Characters.SetCharProperty(actorId, 13, age);
-            GameData.Characters.SetCharProperty(actorId, 0, GetPresetActorData(bossPresetId, BossAssociate.ACTOR_ID.NAME_TEXT));
+            GameData.Characters.SetCharProperty(actorId, ACTOR_ID.HEALTH, age);
+            GameData.Characters.SetCharProperty(actorId, ACTOR_ID.MAX_HEALTH, age);
+            GameData.Characters.SetCharProperty(actorId, BossAssociate.ACTOR_ID.NAME_TEXT, GetPresetActorData(bossPresetId, BossAssociate.ACTOR_ID.NAME_TEXT));
             GameData.Characters.SetCharProperty(actorId, BossAssociate.ACTOR_ID.NAME, GetPresetActorData(bossPresetId, BossAssociate.ACTOR_ID.NAME));
-            Main.Logger.Log("\n\n" + GetPresetActorData(bossPresetId, 20));
+            Main.Logger.Log("\n\n" + GetPresetActorData(bossPresetId, ACTOR_ID.HYPOTAXIS_LEVEL));
             GameData.Characters.SetCharProperty(actorId, 6, "0");
-            GameData.Characters.SetCharProperty(actorId, 14, GetPresetActorData(bossPresetId, 14));
-            GameData.Characters.SetCharProperty(actorId, 15, GetPresetActorData(bossPresetId, 15));
-            GameData.Characters.SetCharProperty(actorId, 16, GetPresetActorData(bossPresetId, 16));
-            GameData.Characters.SetCharProperty(actorId, 29, GetActorData(DateFile.instance.MianActorID(), 29));
-            GameData.Characters.SetCharProperty(actorId, 19, "16");
+            GameData.Characters.SetCharProperty(actorId, ACTOR_ID.SEX, GetPresetActorData(bossPresetId, ACTOR_ID.SEX));
+            GameData.Characters.SetCharProperty(actorId, ACTOR_ID.CHARM, GetPresetActorData(bossPresetId, ACTOR_ID.CHARM));
+            GameData.Characters.SetCharProperty(actorId, ACTOR_ID.NATURE, GetPresetActorData(bossPresetId, ACTOR_ID.NATURE));
+            GameData.Characters.SetCharProperty(actorId, ACTOR_ID.LASTNAME, GetActorData(DateFile.instance.MianActorID(), ACTOR_ID.LASTNAME));
+            GameData.Characters.SetCharProperty(actorId, ACTOR_ID.HYPOTAXIS, "16");
             GameData.Characters.SetCharProperty(actorId, BossAssociate.ACTOR_ID.HYPOTAXIS_LEVEL, GetPresetActorData(bossPresetId, BossAssociate.ACTOR_ID.HYPOTAXIS_LEVEL));
             ResetFromBossData(actorId, bossId);
             ResetFromPreSet(actorId, bossPresetId);

@@ -21,7 +21,7 @@ namespace BossAssociateMod
 		private static bool CheckUsedUI(DateFile instance, int userId)
 		{
 			// only me overload the value is string array
-			return instance.GetActorDate(userId, 995).Split('|').Length == 1;
+			return instance.GetActorDate(userId, TEMP.FACE).Split('|').Length == 1;
 		}
 
 		private static void Postfix(DateFile __instance, int fatherId, int motherId, Dictionary<int, string> __state)
