@@ -137,21 +137,19 @@ namespace BossAssociateMod
             {
                 tempdata[i] = UnityEngine.Random.Range(0, 10).ToString();
             }
-            object[] args = tempdata;
-            return string.Format("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}", args);
+            return string.Format("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}", tempdata);
         }
 
         private static string RandFeature()
         {
             var ret = new List<string>();
-            var tempFeature = new List<int>();
             if (UnityEngine.Random.Range(0, 100) < 35)
             {
                 var bad_index = UnityEngine.Random.Range(0, BAD_FEATURE.Count-1);
                 var badId = BAD_FEATURE[bad_index];
                 ret.Add(badId.ToString());
             }
-            tempFeature = new List<int>(GOOD_FEATURE);
+            var tempFeature = new List<int>(GOOD_FEATURE);
             for(int i = 0; i < 4; i++)
             {
                 var good_index = UnityEngine.Random.Range(0, tempFeature.Count-1);
@@ -267,7 +265,7 @@ namespace BossAssociateMod
             var temp = DateFile.instance.actorGongFas[bossId];
             for (int i = gongfas.Count - 1; i > -1; i--)
             {
-                var gongfaId = int.Parse(gongfas[i].Split('&').ToList()[0]);
+                var gongfaId = int.Parse(gongfas[i].Split('&')[0]);
                 if (gongfaId >= 170000 && gongfaId <= 170010)
                 {
                     DateFile.instance.actorGongFas[bossId].Remove(gongfaId);

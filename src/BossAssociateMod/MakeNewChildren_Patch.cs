@@ -43,7 +43,7 @@ namespace BossAssociateMod
 
 		private static void Prefix(DateFile __instance, int fatherId, int motherId, out Dictionary<int, string> __state)
 		{
-			__state = new Dictionary<int, string>(); ;
+			__state = new Dictionary<int, string>();
 			if (Main.enabled)
 			{
 				if (CheckUsedUI(__instance, motherId) && CheckUsedUI(__instance, fatherId))
