@@ -58,17 +58,6 @@ namespace BossAssociateMod
         public static List<int> BAD_FEATURE = new List<int>()
         { 6,10,11,12,16,17,18,22,23,24,28,29,30,34,35,36,40,41,42,46,47,48,52,53,54,58,59,60,64,65,66,70,71,72,76,77,78,82,83,84,88,89,90,94,95,96,100,101,102,106,107,108,112,113,114,118,119,120,124,125,126,130,131,132,136,137,138,142,143,144,148,149,150,154,155,156,160,161,162,166,167,168 };
 
-        private enum Day
-        {
-            Sat = 1,
-            Sun = 2,
-            Mon = 3,
-            Tue = 4,
-            Wed = 5,
-            Thu = 6,
-            Fri = 7
-        }
-
         public static Random rnd = new Random();
 
         public static bool CheckUsedUI(int userId)
